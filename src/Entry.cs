@@ -1,0 +1,22 @@
+/*
+ * Draws three immediate-mode GUI buttons every frame; pressing one loads the scene with the
+ * matching name.
+ */
+using UnityEngine;
+
+public class Entry : MonoBehaviour {
+
+	private void OnGUI() {
+		if (GUI.Button(new Rect(150, 100, 500, 100), "AnalyticsEntry")) {
+			Application.LoadLevel("AnalyticsEntry");
+		}
+
+		if (GUI.Button(new Rect(150, 300, 500, 100), "Push")) {
+			Application.LoadLevel("PushDemo");
+		}
+
+		if (GUI.Button(new Rect(150, 500, 500, 100), "Social")) {
+			Application.LoadLevel("SocialDemo");
+		}
+	}
+}

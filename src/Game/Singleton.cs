@@ -1,0 +1,61 @@
+/*
+ * Gives a plain class T one shared instance, created lazily. The first read of Instance builds it
+ * under a lock and runs Init, which calls OnInit once per instance. InstanceNotAutoCreate returns
+ * null until Instance has been read.
+ */
+namespace Game
+{
+    public abstract class Singleton<T>
+       where T : Singleton<T>, new()
+    {
+        private bool _IsSingletonInit;
+
+        private static T _instance = default(T);
+        private static object _lock = new object();
+
+        public static T Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    lock (_lock)
+                    {
+                        // Checked again inside the lock so two threads racing on first access
+                        // build only one instance.
+                        if (_instance == null)
+                        {
+                            _instance = new T();
+                            _instance.Init();
+                        }
+                    }
+                }
+                return _instance;
+            }
+        }
+        protected Singleton()
+        {
+        }
+
+        public static T InstanceNotAutoCreate
+        {
+            get
+            {
+                return _instance;
+            }
+        }
+
+        public void Init()
+        {
+            if (!_IsSingletonInit)
+            {
+                _IsSingletonInit = true;
+                OnInit();
+            }
+        }
+
+        protected virtual void OnInit()
+        {
+        }
+    }
+}

@@ -1,0 +1,40 @@
+/*
+ * Base class for one-shot trigger zones. Each game-start event arms it, it reacts to the first
+ * collider whose rigidbody carries a Word, and it then stays disarmed until the next start.
+ */
+using UnityEngine;
+
+public class TriggerItem : MonoBehaviour
+{
+    private bool isValuable;
+    void Awake()
+    {
+        GameEvents.onGameStart += SetV;
+    }
+
+    void OnDestroy()
+    {
+        GameEvents.onGameStart -= SetV;
+    }
+    void SetV()
+    {
+        this.isValuable = true;
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (isValuable) 
+        {
+            var w = other.attachedRigidbody.GetComponent<Word>();
+            if (w != null)
+            {
+                OnTriggerWord(w, other);
+            }
+        }
+    }
+
+    protected virtual void OnTriggerWord(Word tar,Collider co)
+    {
+        isValuable = false;
+    }
+}
