@@ -208,7 +208,7 @@ public class GameMgr : MonoBehaviour
     }
     /// <summary>
     /// Returns without a player or with i outside 0 to mats.Length-1; otherwise it applies the
-    /// material one slot after i.
+    /// material at i, as SetWordSkin does.
     /// </summary>
     public void SetPlayerSkin(int i)
     {
@@ -220,7 +220,7 @@ public class GameMgr : MonoBehaviour
         {
             return;
         }
-        player.SetSkin(mats[i + 1]);
+        player.SetSkin(mats[i]);
     }
     public void AddWall(WordWall ww)
     {

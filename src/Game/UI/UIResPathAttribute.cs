@@ -3,7 +3,7 @@
  * inherit it, so each subclass must declare its own.
  */
 using System;
-using Game.UI.Core.UIAttributeTools;
+using static Game.UI.Core.UIAttributeTools;
 
 namespace Game.UI
 {
