@@ -120,9 +120,9 @@ public class HelperTests
         Assert.Equal(1, PlainSingleton.Instance.inits);
         Assert.Same(Singleton<EventDispatcher>.Instance, Singleton<EventDispatcher>.Instance);
 
-        var objPools = Game.ObjPool.ObjPoolManager.Instance;
-        Assert.Same(objPools, UnityEngine.Object.FindObjectOfType<Game.ObjPool.ObjPoolManager>());
-        Assert.Equal("[ObjPoolManager]", objPools.name);
+        var pools = Game.ObjPool.PoolManager.Instance;
+        Assert.Same(pools, UnityEngine.Object.FindObjectOfType<Game.ObjPool.PoolManager>());
+        Assert.Equal("[PoolManager]", pools.name);
     }
 
     [Fact]

@@ -102,7 +102,8 @@ namespace UnityEngine
         {
             foreach (var p in Systems(withChildren))
             {
-                if (!p.isPlaying) { p.m_StartTime = Time.time; p.m_PlayCount++; }
+                if (!p.isPlaying) p.m_StartTime = Time.time;
+                p.m_PlayCount++;
                 p.m_Playing = true; p.m_Paused = false;
             }
         }
