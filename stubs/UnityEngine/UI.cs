@@ -212,7 +212,9 @@ namespace UnityEngine.UI
         public bool interactable = true;
         public Graphic targetGraphic;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
-        public Image image { get { return (targetGraphic ?? GetComponent<Graphic>()) as Image; } set { targetGraphic = value; } }
+        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+        /// <summary>Like the editor's default, the target is the graphic on the same object.</summary>
+        protected override void Awake() { if (targetGraphic == null) targetGraphic = GetComponent<Graphic>(); }
         public override bool IsActive() { return base.IsActive() && interactable; }
     }
 
