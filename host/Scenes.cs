@@ -92,7 +92,7 @@ static class Scenes
     static GameObject Letter(string name, float x, string material)
     {
         var word = Root(name, new Vector3(x, 0, 0));
-        Add<Rigidbody>(word, r => r.drag = 0.5f);
+        Add<Rigidbody>(word, r => r.drag = 2);
         Add<BoxCollider>(word);
         for (int i = 0; i < 26; i++)
         {
@@ -114,7 +114,7 @@ static class Scenes
         var player = Letter("Player", 0, "skin0");
         Add<Player>(player, p =>
         {
-            p.forwardAddForce = 4;
+            p.forwardAddForce = 16;
             p.gameStartOffset = new Vector3(0, 5, -8);
             p.gameStartRoation = new Vector3(30, 0, 0);
             p.runToEndOffset = new Vector3(0, 3, -6);
@@ -127,7 +127,7 @@ static class Scenes
         var robot = Letter("Robot", 4, "robot");
         Add<Robot>(robot, r =>
         {
-            r.forwardAddForce = 4;
+            r.forwardAddForce = 16;
             r.changeP = Particles(robot, "ChangeP");
             r.waterP = Particles(robot, "WaterP");
             r.iceP = Particles(robot, "IceP");

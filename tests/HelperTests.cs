@@ -165,6 +165,34 @@ public class HelperTests
     }
 
     [Fact]
+    public void SoundMgr_SavesItsSwitchesAndIgnoresUnknownSounds()
+    {
+        var go = new GameObject("SoundMgr");
+        go.SetActive(false);
+        var sound = go.AddComponent<SoundMgr>();
+        sound.bgm = go.AddComponent<AudioSource>();
+        sound.bgm.clip = new AudioClip { name = "bgm_music" };
+        sound.sound = go.AddComponent<AudioSource>();
+        sound.clips = new[] { new AudioClip { name = "sound_break" } };
+        string log = World.Log(() =>
+        {
+            go.SetActive(true);
+            SoundMgr.SetBGM(false);
+            SoundMgr.SetBGM(false);
+            sound.PlaySound("sound_missing");
+            sound.PlaySound("sound_break");
+            SoundMgr.SetSound(false);
+            sound.PlaySound("sound_break");
+        });
+        Assert.Equal(new[] { "[Audio] play bgm_music", "[Audio] stop bgm_music", "[Audio] one-shot sound_break" }, log.Trim().Split('\n'));
+        Assert.Equal(0, PlayerPrefs.GetInt("Audio_BG_ON", 1));
+        Assert.False(SoundMgr.IsSound_ON());
+        SoundMgr.SetBGM(true);
+        SoundMgr.SetSound(true);
+        Assert.True(sound.bgm.isPlaying && SoundMgr.IsSound_ON());
+    }
+
+    [Fact]
     public void LetterMappings_FallBackToZ()
     {
         for (var t = WordType.A; t < WordType.count; t++)

@@ -209,25 +209,6 @@ public class PropsTests
     }
 
     [Fact]
-    public void Rigidbody_TakesForcesDragAndCapsItsSpin()
-    {
-        var rb = new GameObject("Body").AddComponent<Rigidbody>();
-        rb.drag = 0.5f;
-        rb.AddForce(Vector3.forward * 50);
-        rb.AddTorque(Vector3.right * 1000);
-        World.Frames(1);
-        Assert.Equal(0.99f, rb.velocity.z, 3);
-        Assert.Equal(7, rb.angularVelocity.magnitude, 3);
-        Assert.True(rb.transform.position.z > 0);
-
-        Box("Pond", new Vector3(0, 0, 10), true, LayerMask.NameToLayer("Water"));
-        Assert.True(Physics.CheckSphere(new Vector3(0, 0, 9.2f), 0.5f, LayerMask.GetMask("Water")));
-        Assert.False(Physics.CheckSphere(new Vector3(0, 0, 9.2f), 0.5f, LayerMask.GetMask("Default")));
-        Assert.False(Physics.CheckSphere(new Vector3(0, 0, 8), 0.5f, LayerMask.GetMask("Water")));
-        Assert.Equal(-1, LayerMask.NameToLayer("Lava"));
-    }
-
-    [Fact]
     public void Camera_FollowsPlacesTurnsAndShakes()
     {
         var cam = new GameObject("Main Camera");

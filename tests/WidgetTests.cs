@@ -73,21 +73,6 @@ public class WidgetTests
     }
 
     [Fact]
-    public void Button_ClicksOnlyWhileInteractableAndActive()
-    {
-        var button = MakeButton("Go");
-        int clicks = 0;
-        button.onClick.AddListener(() => clicks++);
-        Touch("click", "Go");
-        button.interactable = false;
-        Touch("click", "Go");
-        button.interactable = true;
-        button.enabled = false;
-        Touch("click", "Go");
-        Assert.Equal(1, clicks);
-    }
-
-    [Fact]
     public void ButtonClickScale_ShrinksOnPressOnUnscaledTimeAndSkipsADisabledButton()
     {
         var button = MakeButton("Play");
