@@ -26,15 +26,13 @@ static class ScreenPrinter
         if (Engine.GuiLabels.Count > 0) Console.WriteLine("gui buttons: " + string.Join(" | ", Engine.GuiLabels));
         var game = GameMgr.instance;
         if (game == null) return;
-        if (game.player != null)
-            Console.WriteLine(Letter("player", game.player) + " skin=" + game.player.GetComponentInChildren<MeshRenderer>().sharedMaterial.name);
-        if (game.robot != null)
-            Console.WriteLine(Letter("robot", game.robot) + " ice=" + (game.robot.ice.activeSelf ? "on" : "off"));
+        if (game.player != null) Console.WriteLine(Letter("player", game.player));
+        if (game.robot != null) Console.WriteLine(Letter("robot", game.robot) + " ice=" + (game.robot.ice.activeSelf ? "on" : "off"));
     }
 
     static string Letter(string who, Word word)
     {
-        return who + " z=" + F(word.transform.position.z) + " letter=" + word.CurWordType;
+        return who + " z=" + F(word.transform.position.z) + " letter=" + word.CurWordType + " skin=" + word.GetComponentInChildren<MeshRenderer>().sharedMaterial.name;
     }
 
     /// <summary>Siblings that look alike (the letter buttons) share one line.</summary>

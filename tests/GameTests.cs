@@ -130,12 +130,11 @@ public class GameTests : IDisposable
     public void J6_TheRobotPicksALetterAfterTwoSecondsAndStopsAtTheFinish()
     {
         var screens = Screens(Play("click StartBtn\nwait 1.9\nscreen\nwait 0.2\nscreen\nwait 9.9\nscreen\nwait 2\nscreen\n"));
-        Assert.Contains("letter=A ice", screens[0]);
-        Assert.Contains("robot z=", screens[1]);
-        Assert.DoesNotContain("letter=A ice", screens[1]);
+        string RobotLetter(string screen) => System.Text.RegularExpressions.Regex.Match(screen, "robot z=[^ ]+ letter=(.)").Groups[1].Value;
+        Assert.Equal("A", RobotLetter(screens[0]));
+        Assert.NotEqual("A", RobotLetter(screens[1]));
         Assert.InRange(Z(screens[2], "robot"), 30, 34);
         Assert.Equal(Z(screens[2], "robot"), Z(screens[3], "robot"), 1);
-        string RobotLetter(string screen) => System.Text.RegularExpressions.Regex.Match(screen, "robot z=[^ ]+ letter=(.)").Groups[1].Value;
         Assert.Equal(RobotLetter(screens[2]), RobotLetter(screens[3]));
     }
 

@@ -20,10 +20,7 @@ public class WidgetTests
 {
     public WidgetTests()
     {
-        Engine.Reset();
-        var events = new GameObject("EventSystem");
-        events.AddComponent<EventSystem>();
-        events.AddComponent<InputModel>();
+        World.ResetWithEventSystem();
     }
 
     static void Touch(string action, string name)

@@ -56,10 +56,7 @@ public class WindowTests
 {
     public WindowTests()
     {
-        Engine.Reset();
-        var events = new GameObject("EventSystem");
-        events.AddComponent<EventSystem>();
-        events.AddComponent<InputModel>();
+        World.ResetWithEventSystem();
     }
 
     static TestWindow ShowTestWindow()

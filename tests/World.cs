@@ -21,6 +21,15 @@ static class World
         return sw.ToString();
     }
 
+    /// <summary>A fresh scene holding only an event system, as the main scene has one.</summary>
+    public static void ResetWithEventSystem()
+    {
+        Engine.Reset();
+        var events = new GameObject("EventSystem");
+        events.AddComponent<UnityEngine.EventSystems.EventSystem>();
+        events.AddComponent<InputModel>();
+    }
+
     public static void Frames(int count)
     {
         for (int i = 0; i < count; i++) Engine.Step(0.02f);

@@ -37,7 +37,6 @@ namespace UnityEngine
         public static readonly List<string> GuiLabels = new List<string>();
         public static string ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string PrefsPath { get { return PlayerPrefs.s_Path; } set { PlayerPrefs.Open(value); } }
-        public static int ExceptionCount;
 
         public static void RegisterScene(string name, Action build) { s_Builders[name] = build; }
         public static void PressKey(KeyCode key) { s_KeysNext.Add(key); }
@@ -369,7 +368,6 @@ namespace UnityEngine
         public static void LogError(object message) { Log("Error: " + message); }
         public static void LogException(Exception exception)
         {
-            Engine.ExceptionCount++;
             Log("Exception: " + exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace);
         }
     }
