@@ -77,11 +77,16 @@ public class GameTests : IDisposable
     [Fact]
     public void J2_StartButtonOrAFirstLetterStartsTheRaceAndHidesStartAndSkin()
     {
-        var screens = Screens(Play("click StartBtn\nwait 1\nscreen\nclick StartBtn\n"));
+        string output = Play("click StartBtn\nwait 1\nscreen\nclick StartBtn\nclick B\nwait 0.5\nscreen\n");
+        var screens = Screens(output);
+        Assert.Contains("[Input] nothing to click named StartBtn", output);
         Assert.DoesNotContain("StartBtn", screens[0]);
         Assert.DoesNotContain("SkinBtn", screens[0]);
         Assert.DoesNotContain("player z=0 ", screens[0]);
         Assert.DoesNotContain("robot z=0 ", screens[0]);
+
+        string byKey = Screens(Play("click StartBtn\nwait 1\nscreen\nwait 0.02\nkey B\nwait 0.5\nscreen\n"))[1];
+        Assert.Equal(Z(byKey, "player"), Z(screens[1], "player"));
 
         string byLetter = Screens(Play("click K\nwait 1\nscreen\n"))[0];
         Assert.DoesNotContain("StartBtn", byLetter);
