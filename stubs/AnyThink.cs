@@ -10,10 +10,7 @@ using UnityEngine;
 
 namespace AnyThinkAds.Api
 {
-    public class ATCallbackInfo
-    {
-        public string adsource_id = "stand-in";
-    }
+    public class ATCallbackInfo { }
 
     public class ATSize
     {

@@ -8,21 +8,15 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public float maxAngularVelocity = 7, drag, angularDrag = 0.05f, mass = 1;
-        public bool isKinematic;
+        public float maxAngularVelocity = 7, drag, angularDrag = 0.05f;
         internal Vector3 m_Force, m_Torque;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) m_Force += mode == ForceMode.Force ? force / mass : force;
-            else velocity += mode == ForceMode.Impulse ? force / mass : force;
-        }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { m_Torque += torque; }
+        /// <summary>A continuous force on a body of mass 1, applied in the next fixed step.</summary>
+        public void AddForce(Vector3 force) { m_Force += force; }
+        public void AddTorque(Vector3 torque) { m_Torque += torque; }
     }
 
     public abstract class Collider : Component
@@ -98,7 +92,7 @@ namespace UnityEngine
             s_Contacts.RemoveWhere(p => !p.Item1.Live || !p.Item2.Live);
             foreach (var body in Live<Rigidbody>())
             {
-                if (body.m_Destroyed || body.isKinematic) continue;
+                if (body.m_Destroyed) continue;
                 body.velocity = (body.velocity + body.m_Force * dt) * Mathf.Max(0, 1 - body.drag * dt);
                 var w = (body.angularVelocity + body.m_Torque * dt) * Mathf.Max(0, 1 - body.angularDrag * dt);
                 body.angularVelocity = w.magnitude > body.maxAngularVelocity ? w.normalized * body.maxAngularVelocity : w;
