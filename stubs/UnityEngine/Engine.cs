@@ -48,10 +48,19 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> AllObjects() { return s_Objects.Where(g => !g.m_Destroyed).ToList(); }
 
+        /// <summary>The live components of type T on active objects.</summary>
+        internal static List<T> Live<T>() { return s_Components.Where(c => !c.m_Destroyed && c.gameObject.activeInHierarchy).OfType<T>().ToList(); }
+
+        /// <summary>The root objects whose scene passes the test.</summary>
+        static List<GameObject> Roots(Func<int, bool> inScene)
+        {
+            return AllObjects().Where(g => g.transform.parent == null && inScene(g.m_Scene)).ToList();
+        }
+
         /// <summary>Destroys every object but those kept across scene loads, as a fresh scene would.</summary>
         public static void Reset()
         {
-            foreach (var go in AllObjects().Where(g => g.transform.parent == null && g.m_Scene != DontDestroyScene)) DestroyNow(go);
+            foreach (var go in Roots(s => s != DontDestroyScene)) DestroyNow(go);
             s_Loaded.Clear();
         }
 
@@ -75,7 +84,7 @@ namespace UnityEngine
             Broadcast("LateUpdate", true);
             GuiLabels.Clear();
             Broadcast("OnGUI", true);
-            foreach (var cam in s_Components.OfType<Camera>().Where(c => c.isActiveAndEnabled).ToList())
+            foreach (var cam in Live<Camera>().Where(c => c.enabled))
                 foreach (var mb in cam.GetComponents<MonoBehaviour>())
                     if (mb.isActiveAndEnabled) Send(mb, "OnRenderImage", cam.m_Target, cam.m_Target);
             RunCoroutines(true);
@@ -246,7 +255,7 @@ namespace UnityEngine
             Debug.Log("[Scene] load " + name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
             if (mode == LoadSceneMode.Single)
             {
-                foreach (var go in AllObjects().Where(g => g.transform.parent == null && g.m_Scene != DontDestroyScene)) Destroy(go, false);
+                foreach (var go in Roots(s => s != DontDestroyScene)) Destroy(go, false);
                 s_Loaded.Clear();
             }
             int id = s_NextScene++;
@@ -264,10 +273,8 @@ namespace UnityEngine
             int id = s_Loaded[i].Key;
             s_Loaded.RemoveAt(i);
             Debug.Log("[Scene] unload " + name);
-            foreach (var go in AllObjects().Where(g => g.transform.parent == null && g.m_Scene == id)) Destroy(go, false);
+            foreach (var go in Roots(s => s == id)) Destroy(go, false);
         }
-
-        internal static IEnumerable<string> LoadedScenes() { return s_Loaded.Select(s => s.Value); }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {

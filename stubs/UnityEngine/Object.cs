@@ -47,11 +47,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            foreach (var go in Engine.AllObjects())
-                if (go.activeInHierarchy)
-                    foreach (var c in go.m_Components)
-                        if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
-            return null;
+            return Engine.Live<Component>().FirstOrDefault(type.IsInstanceOfType);
         }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
     }

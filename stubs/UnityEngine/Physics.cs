@@ -69,14 +69,9 @@ namespace UnityEngine
     {
         static readonly HashSet<(Collider, Collider)> s_Contacts = new HashSet<(Collider, Collider)>();
 
-        static List<T> Live<T>() where T : Component
-        {
-            return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToList();
-        }
-
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = -1)
         {
-            foreach (var c in Live<Collider>())
+            foreach (var c in Engine.Live<Collider>())
             {
                 if (!c.enabled || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
                 Vector3 d = position - c.Center, h = c.HalfExtents, q = Vector3.zero;
@@ -88,9 +83,9 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            var colliders = Live<Collider>().Where(c => c.enabled).ToList();
+            var colliders = Engine.Live<Collider>().Where(c => c.enabled).ToList();
             s_Contacts.RemoveWhere(p => !p.Item1.Live || !p.Item2.Live);
-            foreach (var body in Live<Rigidbody>())
+            foreach (var body in Engine.Live<Rigidbody>())
             {
                 if (body.m_Destroyed) continue;
                 body.velocity = (body.velocity + body.m_Force * dt) * Mathf.Max(0, 1 - body.drag * dt);
