@@ -20,7 +20,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), Object> s_Placeholders = new Dictionary<(Type, string), Object>();
 
         /// <summary>Public fields only, as Unity's serializer sees them.</summary>
-        internal static JsonSerializerOptions Options(bool enumNames)
+        static JsonSerializerOptions Options(bool enumNames)
         {
             var o = new JsonSerializerOptions
             {
@@ -43,6 +43,8 @@ namespace UnityEngine
             return o;
         }
         static readonly JsonSerializerOptions s_PrefabOptions = Options(true);
+        /// <summary>Fields only, enums as numbers: JsonUtility's and PlayerPrefs' file format.</summary>
+        internal static readonly JsonSerializerOptions FieldOptions = Options(false);
 
         internal static Object Placeholder(Type type, string name)
         {
@@ -290,7 +292,7 @@ namespace UnityEngine
         internal static void Open(string path)
         {
             s_Path = path;
-            var store = path != null && File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path), Assets.Options(false)) : new Store();
+            var store = path != null && File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path), Assets.FieldOptions) : new Store();
             s_Strings = store.strings;
             s_Ints = store.ints;
         }
@@ -298,7 +300,7 @@ namespace UnityEngine
         static void Write()
         {
             if (s_Path != null)
-                File.WriteAllText(s_Path, JsonSerializer.Serialize(new Store { strings = s_Strings, ints = s_Ints }, Assets.Options(false)));
+                File.WriteAllText(s_Path, JsonSerializer.Serialize(new Store { strings = s_Strings, ints = s_Ints }, Assets.FieldOptions));
         }
 
         public static string GetString(string key, string defaultValue = "") { string v; return s_Strings.TryGetValue(key, out v) ? v : defaultValue; }
@@ -309,8 +311,7 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions s_Options = Assets.Options(false);
-        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), s_Options); }
-        public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, s_Options); }
+        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), Assets.FieldOptions); }
+        public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, Assets.FieldOptions); }
     }
 }
