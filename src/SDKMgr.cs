@@ -156,15 +156,22 @@ public class SDKMgr : MonoBehaviour {
     /// <summary>
     /// Logs "goingToShow_reward", then registers the once-only listener before showing, so
     /// onReward's "SDKCall" dispatch finds it. In this code only onReward dispatches SDKCall, so a
-    /// skipped or failed ad never reaches onSuccess. onSuccess is handed to
+    /// skipped or failed ad never reaches onSuccess; its listener stays pending and the next
+    /// ShowReward only replaces the onSuccess it will run. onSuccess is handed to
     /// MainThreadCall.SafeCallback rather than called directly.
     /// </summary>
     public void ShowReward(Action onSuccess)
 	{
         LogGame_StartToShowAD("reward");
-		Singleton<EventDispatcher>.Instance.AddListenerOnce("SDKCall", (evtId, paras) => {
-			MainThreadCall.SafeCallback(()=>onSuccess?.Invoke());
-		});
+		if (onRewardSuccess == null)
+		{
+			Singleton<EventDispatcher>.Instance.AddListenerOnce("SDKCall", (evtId, paras) => {
+				Action success = onRewardSuccess;
+				onRewardSuccess = null;
+				MainThreadCall.SafeCallback(()=>success?.Invoke());
+			});
+		}
+		onRewardSuccess = onSuccess;
 		if (!ATRewardedVideo.Instance.hasAdReady(mPlacementId_rewardvideo_all))
 		{
 			Debug.Log("没有广告了");

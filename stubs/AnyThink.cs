@@ -1,8 +1,8 @@
 /*
  * Stand-in for the AnyThink ad SDK (AnyThinkAds.Api), an ad service that is not rebuilt here: each
  * placement is loaded at once with its loaded callback; showing a loaded ad calls the listener as a
- * finished ad would, and showing one that is not loaded calls the failed callback. Every call is
- * logged as one line.
+ * finished ad would (or, for a rewarded ad the player skips, as a closed one without reward), and
+ * showing one that is not loaded calls the failed callback. Every call is logged as one line.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -102,6 +102,8 @@ namespace AnyThinkAds.Api
         public static readonly ATRewardedVideo Instance = new ATRewardedVideo();
         ATRewardedVideoListener m_Listener;
         readonly HashSet<string> m_Loaded = new HashSet<string>();
+        /// <summary>The player closes each ad before its end, so no reward is given.</summary>
+        internal bool playerSkips;
 
         public void setListener(ATRewardedVideoListener listener) { m_Listener = listener; Debug.Log("[AnyThink] rewarded setListener"); }
         public void loadVideoAd(string placementId)
@@ -117,6 +119,7 @@ namespace AnyThinkAds.Api
             if (!m_Loaded.Remove(placementId)) { m_Listener?.onRewardedVideoAdPlayFail(placementId, "-1", "no ad loaded"); return; }
             var info = new ATCallbackInfo();
             m_Listener?.onRewardedVideoAdPlayStart(placementId, info);
+            if (playerSkips) { m_Listener?.onRewardedVideoAdPlayClosed(placementId, false, info); return; }
             m_Listener?.onRewardedVideoAdPlayEnd(placementId, info);
             m_Listener?.onReward(placementId, info);
             m_Listener?.onRewardedVideoAdPlayClosed(placementId, true, info);

@@ -21,6 +21,14 @@ public class PlainSingleton : Game.Singleton<PlainSingleton>
     protected override void OnInit() { inits++; }
 }
 
+/// <summary>A singleton whose OnInit waits until the test lets it finish.</summary>
+public class SlowSingleton : Game.Singleton<SlowSingleton>
+{
+    public static readonly System.Threading.ManualResetEventSlim entered = new System.Threading.ManualResetEventSlim(), release = new System.Threading.ManualResetEventSlim();
+    public int inits;
+    protected override void OnInit() { entered.Set(); release.Wait(); inits++; }
+}
+
 public class HelperTests
 {
     [Fact]
@@ -123,6 +131,22 @@ public class HelperTests
         var pools = Game.ObjPool.PoolManager.Instance;
         Assert.Same(pools, UnityEngine.Object.FindObjectOfType<Game.ObjPool.PoolManager>());
         Assert.Equal("[PoolManager]", pools.name);
+        UnityEngine.Object.DestroyImmediate(new GameObject("Second").AddComponent<Game.ObjPool.PoolManager>().gameObject);
+        Assert.Same(pools, Game.ObjPool.PoolManager.Instance);
+
+        SlowSingleton made = null;
+        int initsSeen = -1;
+        var first = new System.Threading.Thread(() => made = SlowSingleton.Instance);
+        var second = new System.Threading.Thread(() => initsSeen = SlowSingleton.Instance.inits);
+        first.Start();
+        SlowSingleton.entered.Wait();
+        second.Start();
+        second.Join(200);
+        SlowSingleton.release.Set();
+        first.Join();
+        second.Join();
+        Assert.Equal(1, initsSeen);
+        Assert.Same(made, SlowSingleton.Instance);
     }
 
     [Fact]

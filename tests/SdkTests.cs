@@ -72,6 +72,16 @@ public class SdkTests
         Assert.Equal(1, second);
         Assert.True(ATRewardedVideo.Instance.hasAdReady(SDKMgr.mPlacementId_rewardvideo_all));
         Assert.True(sdk.IsCanShowReward());
+
+        int skipped = 0, third = 0;
+        ATRewardedVideo.Instance.playerSkips = true;
+        try { sdk.ShowReward(() => skipped++); }
+        finally { ATRewardedVideo.Instance.playerSkips = false; }
+        World.Frames(1);
+        sdk.ShowReward(() => third++);
+        World.Frames(1);
+        Assert.Equal(0, skipped);
+        Assert.Equal(1, third);
     }
 
     [Fact]

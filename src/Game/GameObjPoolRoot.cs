@@ -40,6 +40,7 @@ namespace Game
             if(prefab == null)
             {
                 Debug.LogError("null: " + prefabPath);
+                return null;
             }
 
             GameObject _go = GameObject.Instantiate(prefab, transform);

@@ -10,7 +10,7 @@ namespace Game
     {
         private bool _IsSingletonInit;
 
-        private static T _instance = default(T);
+        private static volatile T _instance = default(T);
         private static object _lock = new object();
 
         public static T Instance
@@ -22,11 +22,12 @@ namespace Game
                     lock (_lock)
                     {
                         // Checked again inside the lock so two threads racing on first access
-                        // build only one instance.
+                        // build only one instance; it is published only once Init has run.
                         if (_instance == null)
                         {
-                            _instance = new T();
-                            _instance.Init();
+                            T instance = new T();
+                            instance.Init();
+                            _instance = instance;
                         }
                     }
                 }

@@ -58,6 +58,10 @@ namespace Game
 
         protected virtual void OnDestroy()
         {
+            if (_instance != this)
+            {
+                return;
+            }
             _isDestroyed = true;
             _IsSingletonInit = false;
             _instance = null;

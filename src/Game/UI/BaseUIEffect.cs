@@ -114,7 +114,10 @@ namespace Game.UI
 
             if (m_LifeTimeMax > 0f)
             {
-                m_LifeTimer += deltaTime;
+                if (m_IsPlaying)
+                {
+                    m_LifeTimer += deltaTime;
+                }
                 if (m_LifeTimer >= m_LifeTimeMax)
                 {
                     needClose = true;
