@@ -6,25 +6,25 @@ using UnityEngine;
 
 public class CollisionItem : MonoBehaviour
 {
-    bool isValuable;
+    bool isArmed;
     private void Awake()
     {
-        GameEvents.onGameStart += SetV;
+        GameEvents.onGameStart += Arm;
     }
 
     private void OnDestroy()
     {
-        GameEvents.onGameStart -= SetV;
+        GameEvents.onGameStart -= Arm;
     }
 
-    private void SetV()
+    private void Arm()
     {
-        isValuable = true;
+        isArmed = true;
     }
 
     private void OnCollisionEnter(Collision collision)
     {
-        if (isValuable)
+        if (isArmed)
         {
             var body = collision.collider.attachedRigidbody;
             if (body == null)
@@ -35,7 +35,7 @@ public class CollisionItem : MonoBehaviour
                 OnCollisionWord(word, collision);
                 // Cleared after the first word hit, so later collisions are ignored until the next
                 // game start.
-                isValuable = false;
+                isArmed = false;
             }
         }
     }

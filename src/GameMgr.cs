@@ -277,10 +277,10 @@ public class GameMgr : MonoBehaviour
         float playerDis = robot.transform.position.z - player.transform.position.z;
         curRank = playerDis>0?2:1;
         gamePlayWindow.SetRankIma(curRank);
-        float arrToEnd = raceEnd.position.z - robot.transform.position.z;
+        float robotToEnd = raceEnd.position.z - robot.transform.position.z;
         float playerToEnd = raceEnd.position.z - player.transform.position.z;
         // Progress is the fraction covered: with a length of 100 and 40 left, 1 - 40/100 = 0.6.
-        gamePlayWindow.SetWordsProgress(1-arrToEnd/ startToEndLength,1-playerToEnd/ startToEndLength);
+        gamePlayWindow.SetWordsProgress(1-robotToEnd/ startToEndLength,1-playerToEnd/ startToEndLength);
 
         if (!hasShowFrozenBtn)
         {

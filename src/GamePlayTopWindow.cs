@@ -23,7 +23,7 @@ public class GamePlayTopWindow : BaseWindow
     /// Holds the last rank passed to SetRankIma. It starts at 0, so the first call with rank 1 or 2
     /// always updates the image.
     /// </summary>
-    int curShowingR;
+    int curShowingRank;
     /// <summary>
     /// x and y are the anchored x positions for progress 0 and progress 1.
     /// </summary>
@@ -37,8 +37,8 @@ public class GamePlayTopWindow : BaseWindow
     /// <summary>
     /// Set by ShowFrozenBtn and read in Update to run the freeze countdown.
     /// </summary>
-    float fLifeTime;
-    float fShowTime;
+    float freezeLifeTime;
+    float freezeShowTime;
     public Image fIma;
 
     public Image[] bqImas;
@@ -72,8 +72,8 @@ public class GamePlayTopWindow : BaseWindow
         {
             // Computes the remaining time. For example, with lifeTime 5 shown at 10 s, at 12 s t
             // is 3 and the fill is 0.6; at 15 s the panel hides.
-            float t = fLifeTime - (Time.time- fShowTime);
-            fIma.fillAmount = Mathf.Clamp01(t/fLifeTime);
+            float t = freezeLifeTime - (Time.time- freezeShowTime);
+            fIma.fillAmount = Mathf.Clamp01(t/freezeLifeTime);
             if (t <= 0)
             {
                 freezeObj.SetActive(false);
@@ -138,13 +138,13 @@ public class GamePlayTopWindow : BaseWindow
     }
     public void SetRankIma(int r)
     {
-        if (r != curShowingR)
+        if (r != curShowingRank)
         {
             if (!rankIma.gameObject.activeSelf)
             {
                 rankIma.gameObject.SetActive(true);
             }
-            curShowingR = r;
+            curShowingRank = r;
             // Any rank other than 1 shows r2.
             rankIma.sprite = r == 1 ? r1 : r2;
             rankIma.SetNativeSize();
@@ -186,9 +186,9 @@ public class GamePlayTopWindow : BaseWindow
             return false;
         }
 		freezeObj.SetActive(true);
-        fLifeTime = lifeTime;
+        freezeLifeTime = lifeTime;
         fIma.fillAmount = 1;
-        fShowTime = Time.time;
+        freezeShowTime = Time.time;
         return true;
 	}
 

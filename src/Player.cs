@@ -1,6 +1,6 @@
 /*
  * The player's word. At start it places the camera, registers with GameMgr, applies the saved skin
- * and listens for word clicks. Keys or clicks then switch its WordType through ChangeM, and
+ * and listens for word clicks. Keys or clicks then switch its WordType through ChangeModel, and
  * EnterRunToEndMode moves the camera to the finish view after a win.
  */
 using UnityEngine;
@@ -37,7 +37,7 @@ public class Player : Word
 
     void ClickToChangeWordType(WordType wt)
     {
-        ChangeM(wt);
+        ChangeModel(wt);
         SoundMgr.instance.PlaySound("sound_switch");
     }
 
@@ -49,9 +49,9 @@ public class Player : Word
         for (int i = 0; i < (int)WordType.count; i++)
         {
             WordType t = (WordType)i;
-            if (Input.GetKeyDown(t.GetWordTypeFromKeyCode()))
+            if (Input.GetKeyDown(t.ToKeyCode()))
             {
-                ChangeM(t);
+                ChangeModel(t);
             }
         }
     }

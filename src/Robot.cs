@@ -40,7 +40,7 @@ public class Robot : Word
       // The int overload excludes count, so any real type can be picked, including the current
       // one.
       WordType word=  (WordType)Random.Range(0, (int)WordType.count);
-        ChangeM(word);
+        ChangeModel(word);
         ResetChangeT();
     }
 

@@ -6,24 +6,24 @@ using UnityEngine;
 
 public class TriggerItem : MonoBehaviour
 {
-    private bool isValuable;
+    private bool isArmed;
     void Awake()
     {
-        GameEvents.onGameStart += SetV;
+        GameEvents.onGameStart += Arm;
     }
 
     void OnDestroy()
     {
-        GameEvents.onGameStart -= SetV;
+        GameEvents.onGameStart -= Arm;
     }
-    void SetV()
+    void Arm()
     {
-        this.isValuable = true;
+        this.isArmed = true;
     }
 
     private void OnTriggerEnter(Collider other)
     {
-        if (isValuable) 
+        if (isArmed) 
         {
             var w = other.attachedRigidbody.GetComponent<Word>();
             if (w != null)
@@ -35,6 +35,6 @@ public class TriggerItem : MonoBehaviour
 
     protected virtual void OnTriggerWord(Word tar,Collider co)
     {
-        isValuable = false;
+        isArmed = false;
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Drives the rolling letter body. Each physics step it spins the body with torque and pushes it
  * forward. While it touches water, it slows sinking and pins forward speed. Once wall breaks have
- * raised speedUpScale, it replaces the velocity. ChangeM swaps the visible child model so the
+ * raised speedUpScale, it replaces the velocity. ChangeModel swaps the visible child model so the
  * letter can match a wall, and reads that model's swim speed. ClearState is hooked to the
  * game-start event and resets motion between runs. The extension class maps letters to key codes
  * and strings to letters, falling back to Z.
@@ -17,14 +17,15 @@ public class Word : MonoBehaviour {
     protected bool isSwimming = false;
 
     /// <summary>
-    /// The currently shown child model; it starts as the first child and is replaced by ChangeM.
+    /// The currently shown child model; it starts as the first child and is replaced by
+    /// ChangeModel.
     /// </summary>
-    private GameObject activingWord;
+    private GameObject activeWord;
 
     Rigidbody rb;
 
 
-    int waterLayer;
+    int waterLayerMask;
 
     int iceNameLayer, waterNameLayer;
 
@@ -38,12 +39,12 @@ public class Word : MonoBehaviour {
     protected void Awake()
     {
         rb = GetComponent<Rigidbody>();
-        activingWord = transform.GetChild(0).gameObject;
+        activeWord = transform.GetChild(0).gameObject;
         rb.maxAngularVelocity = maxAngularSpeed;
 
         // GetMask gives a bit mask for the physics sphere check, while NameToLayer gives a layer
         // index to compare with GameObject.layer; the two are not interchangeable.
-        waterLayer = LayerMask.GetMask("Water");
+        waterLayerMask = LayerMask.GetMask("Water");
 
         iceNameLayer = LayerMask.NameToLayer("Ice");
         waterNameLayer = LayerMask.NameToLayer("Water");
@@ -77,7 +78,7 @@ public class Word : MonoBehaviour {
     protected bool hasArriveRaceEnd;
 
     Tween scaleT;
-    protected virtual void ChangeM(WordType wt)
+    protected virtual void ChangeModel(WordType wt)
     {
         // Killing the running pop first keeps two scale tweens from fighting when letters change
         // quickly; Kill(false) stops it without jumping to its end.
@@ -86,7 +87,7 @@ public class Word : MonoBehaviour {
             scaleT.Kill(false);
         }
 
-        activingWord.SetActive(false);
+        activeWord.SetActive(false);
 
         // The child is looked up by the letter's lower-case name, so WordType.A needs a child
         // named a.
@@ -99,10 +100,10 @@ public class Word : MonoBehaviour {
             scaleT = null;
         });
 
-        activingWord = targetM;
+        activeWord = targetM;
         curWordType = wt;
 
-        // Must come after the activingWord assignment, since the swim speed is read from the newly
+        // Must come after the activeWord assignment, since the swim speed is read from the newly
         // shown model.
         SetWaterSpeed();
         if (changeP != null)
@@ -141,7 +142,7 @@ public class Word : MonoBehaviour {
 
         // Re-evaluated every step: true while any Water-layer collider lies within 0.5 units of
         // the centre.
-        isSwimming = Physics.CheckSphere(transform.position, 0.5f, waterLayer);
+        isSwimming = Physics.CheckSphere(transform.position, 0.5f, waterLayerMask);
 
         if (isSwimming)
         {
@@ -209,7 +210,7 @@ public class Word : MonoBehaviour {
     void SetWaterSpeed()
     {
         // Swim speed is the model's swimmingSpeed times 50 × 0.01, that is halved, so 10 gives 5.
-        curSwimming = activingWord.GetComponent<ModelsParameters>().swimmingSpeed * 50.0f * 0.01f;
+        curSwimming = activeWord.GetComponent<ModelsParameters>().swimmingSpeed * 50.0f * 0.01f;
     }
 
     /// <summary>
@@ -225,9 +226,9 @@ public static class WordTypeExtension
     /// <summary>
     /// Maps each letter to the key of the same letter; any value not listed returns KeyCode.Z.
     /// </summary>
-    public static KeyCode GetWordTypeFromKeyCode(this WordType kc)
+    public static KeyCode ToKeyCode(this WordType wt)
     {
-        switch (kc)
+        switch (wt)
         {
             case WordType.A:
                 return KeyCode.A;

@@ -221,10 +221,10 @@ public class HelperTests
     {
         for (var t = WordType.A; t < WordType.count; t++)
         {
-            Assert.Equal(t.ToString(), t.GetWordTypeFromKeyCode().ToString());
+            Assert.Equal(t.ToString(), t.ToKeyCode().ToString());
             Assert.Equal(t, t.ToString().ToWordType());
         }
-        Assert.Equal(KeyCode.Z, WordType.count.GetWordTypeFromKeyCode());
+        Assert.Equal(KeyCode.Z, WordType.count.ToKeyCode());
         Assert.Equal(WordType.Z, "a".ToWordType());
         Assert.Equal(WordType.Z, ((string)null).ToWordType());
     }

@@ -1,6 +1,6 @@
 /*
  * Keeps named pools of reusable objects, one GameObjPoolRoot per name. GetObj creates a root the
- * first time a name is used and asks it for a free or new object. HideRoot and HidAllRoot recycle
+ * first time a name is used and asks it for a free or new object. HideRoot and HideAllRoot recycle
  * every object a root has made. Clear destroys a root and its objects, so the name starts fresh.
  */
 using System.Collections.Generic;
@@ -35,7 +35,7 @@ namespace Game
             }
         }
 
-        public void HidAllRoot()
+        public void HideAllRoot()
         {
             foreach (var k in roots)
             {
@@ -77,7 +77,7 @@ namespace Game
                 AddRoot(_rootName, _prefabPath);
             }
 
-            return roots[_rootName].Push();
+            return roots[_rootName].Pop();
         }
 
         public void Clear(string _rootName)

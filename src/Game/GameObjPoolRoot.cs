@@ -1,7 +1,7 @@
 /*
- * Holds every instance made from one Resources prefab and hands them out again. Push returns the
+ * Holds every instance made from one Resources prefab and hands them out again. Pop returns the
  * first object whose IsActive is false. When none is free, it instantiates a new one as a child of
- * this root. Push never changes the state of the object it returns. Delete destroys all tracked
+ * this root. Pop never changes the state of the object it returns. Delete destroys all tracked
  * objects and then the root itself.
  */
 using System.Collections.Generic;
@@ -60,7 +60,7 @@ namespace Game
             return _ipr;
         }
 
-        public IPoolObj Push()
+        public IPoolObj Pop()
         {
             if (poolObjs.Count == 0)
             {

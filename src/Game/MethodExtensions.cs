@@ -82,7 +82,7 @@ namespace Game
 
         #region float
 
-        public static bool IsInProperty(this float f)
+        public static bool IsInProbability(this float f)
         {
             return UnityEngine.Random.Range(0.0f, 1.0f) < f;
         }
@@ -116,14 +116,14 @@ namespace Game
 
         #region Array
 
-        public static void CopyFrom<T>(this T[] srcArray, T[] targetArray)
+        public static void CopyFrom<T>(this T[] targetArray, T[] srcArray)
         {
-            if (srcArray != null && targetArray != null)
+            if (targetArray != null && srcArray != null)
             {
-                int length = Mathf.Min(srcArray.Length, targetArray.Length);
+                int length = Mathf.Min(targetArray.Length, srcArray.Length);
                 for (int i = 0; i < length; i++)
                 {
-                    srcArray[i] = targetArray[i];
+                    targetArray[i] = srcArray[i];
                 }
             }
         }
