@@ -117,8 +117,6 @@ public class GameMgr : MonoBehaviour
             }
                
             UIManager.Instance.ShowWindow<TreasureWindow>();
-
-            return;
         }, 3);
         SoundMgr.instance.PlaySound("sound_success");
     }
@@ -360,8 +358,6 @@ public class GameMgr : MonoBehaviour
         ClearState();
         DelayDo.Do(() => {
             SDKMgr.instance.ShowChaPing();
-            
-            return;
         }, 1);
         // A win does not reload right away; the coroutine reloads only if play has not resumed
         // before its countdown ends.

@@ -9,13 +9,12 @@ public class GamePlayBottomWindow : BaseWindow
 {
     protected override void OnInitProperty(ref UIWindowProperty property)
     {
-        property.windowType = Game.UI.UIWindowType.Normal;
-        property.bgMaskMode = Game.UI.UIWindowBgMaskMode.None;
+        property.windowType = UIWindowType.Normal;
+        property.bgMaskMode = UIWindowBgMaskMode.None;
     }
     protected override void OnClickButton(GameObject go)
     {
-        string name = go.name;
-        GameEvents.onClickWord?.Invoke(name.ToWordType());
+        GameEvents.onClickWord?.Invoke(go.name.ToWordType());
         if (!GameMgr.instance.IsGamePlaying)
         {
            GameMgr.instance.GameStart();

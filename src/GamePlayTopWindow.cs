@@ -48,8 +48,8 @@ public class GamePlayTopWindow : BaseWindow
     public Text nextLvIndexT;
     protected override void OnInitProperty(ref UIWindowProperty property)
     {
-        property.windowType = Game.UI.UIWindowType.Normal;
-        property.bgMaskMode = Game.UI.UIWindowBgMaskMode.None;
+        property.windowType = UIWindowType.Normal;
+        property.bgMaskMode = UIWindowBgMaskMode.None;
         GameEvents.onGameStart += OnGameStart;
     }
 
@@ -82,14 +82,14 @@ public class GamePlayTopWindow : BaseWindow
     }
     private void OnGameStart()
     {
-        startBtn.gameObject.SetActive(false);
-        skinBtn.gameObject.SetActive(false);
+        startBtn.SetActive(false);
+        skinBtn.SetActive(false);
     }
 
     public void ReShowBeforeStartBtn()
     {
-        startBtn.gameObject.SetActive(true);
-        skinBtn.gameObject.SetActive(true);
+        startBtn.SetActive(true);
+        skinBtn.SetActive(true);
     }
 
     protected override void OnClickButton(GameObject go)

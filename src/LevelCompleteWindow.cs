@@ -16,8 +16,8 @@ public class LevelCompleteWindow : BaseWindow
     float showTime;
     protected override void OnInitProperty(ref UIWindowProperty property)
     {
-        property.windowType = Game.UI.UIWindowType.Normal;
-        property.bgMaskMode = Game.UI.UIWindowBgMaskMode.None;
+        property.windowType = UIWindowType.Normal;
+        property.bgMaskMode = UIWindowBgMaskMode.None;
     }
 
     protected override void OnBeforeShow(UIWindowContextData showData)

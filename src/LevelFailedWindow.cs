@@ -10,8 +10,8 @@ public class LevelFailedWindow : BaseWindow
     public Animator an;
     protected override void OnInitProperty(ref UIWindowProperty property)
     {
-        property.windowType = Game.UI.UIWindowType.Normal;
-        property.bgMaskMode = Game.UI.UIWindowBgMaskMode.None;
+        property.windowType = UIWindowType.Normal;
+        property.bgMaskMode = UIWindowBgMaskMode.None;
     }
 
     protected override void OnBeforeShow(UIWindowContextData showData)

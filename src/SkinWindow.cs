@@ -18,8 +18,8 @@ public class SkinWindow : BaseWindow
     public Sprite normalSprite;
     protected override void OnInitProperty(ref UIWindowProperty property)
     {
-        property.windowType = Game.UI.UIWindowType.Top;
-        property.bgMaskMode = Game.UI.UIWindowBgMaskMode.None;
+        property.windowType = UIWindowType.Top;
+        property.bgMaskMode = UIWindowBgMaskMode.None;
     }
 
     protected override void OnBeforeShow(UIWindowContextData showData)

@@ -168,9 +168,7 @@ public class Word : MonoBehaviour {
         // breaks adding 3 each give (0, 0, 6).
         if (speedUpScale > 0)
         {
-            Vector3 lv = rb.velocity;
-
-            lv = Vector3.forward * speedUpScale;
+            Vector3 lv = Vector3.forward * speedUpScale;
 
             if (lv.y > 3)
             {

@@ -6,11 +6,11 @@ using UnityEngine;
 namespace Game.ObjPool
 {
     /// <summary>
-    /// GameObject 池。获取一个 GameObject 时，要考虑它的脚本状态，详见 Game.ObjPool.Core.ObjectPool
+    /// GameObject 池。获取一个 GameObject 时，要考虑它的脚本状态，详见 ObjectPool
     /// </summary>
     public class ObjPoolManager : UnitySingleton<ObjPoolManager>
     {
-        private Dictionary<string, Game.ObjPool.Core.ObjectPool> m_PoolDic = new Dictionary<string, Game.ObjPool.Core.ObjectPool>();
+        private Dictionary<string, ObjectPool> m_PoolDic = new Dictionary<string, ObjectPool>();
         private static GameObject m_PoolsHolder;
 
         protected override void OnInit()
@@ -27,7 +27,7 @@ namespace Game.ObjPool
 
         public void Clear()
         {
-            foreach (KeyValuePair<string, Game.ObjPool.Core.ObjectPool> kvp in m_PoolDic)
+            foreach (KeyValuePair<string, ObjectPool> kvp in m_PoolDic)
             {
                 kvp.Value.Clear(false);
             }
@@ -44,7 +44,7 @@ namespace Game.ObjPool
         {
             if (prefab != null)
             {
-                Game.ObjPool.Core.ObjectPool pool = GetPool(prefab.name);
+                ObjectPool pool = GetPool(prefab.name);
                 if (pool == null)
                 {
                     CreateNewPool(prefab, true, initCount);
@@ -62,7 +62,7 @@ namespace Game.ObjPool
         {
             if (prefab != null)
             {
-                Game.ObjPool.Core.ObjectPool pool = GetPool(prefab.name);
+                ObjectPool pool = GetPool(prefab.name);
                 if (pool == null)
                 {
                     pool = CreateNewPool(prefab, false, 1);
@@ -96,7 +96,7 @@ namespace Game.ObjPool
                     objName = objName.Remove(objName.Length - 7, 7);
                 }
 
-                Game.ObjPool.Core.ObjectPool pool = GetPool(objName);
+                ObjectPool pool = GetPool(objName);
                 if (pool != null)
                 {
                     return pool.Push(obj);
@@ -106,7 +106,7 @@ namespace Game.ObjPool
             return false;
         }
 
-        private Game.ObjPool.Core.ObjectPool GetPool(string objectName)
+        private ObjectPool GetPool(string objectName)
         {
             if (!string.IsNullOrEmpty(objectName))
             {
@@ -127,7 +127,7 @@ namespace Game.ObjPool
             return null;
         }
 
-        private Game.ObjPool.Core.ObjectPool CreateNewPool(GameObject prefab, bool preInit, int preInitCount = 1)
+        private ObjectPool CreateNewPool(GameObject prefab, bool preInit, int preInitCount = 1)
         {
             if (prefab == null)
             {
@@ -136,10 +136,10 @@ namespace Game.ObjPool
             }
 
             // new a gameObject attached this pool.
-            var gameObject = new GameObject("pool_" + prefab.name);
-            gameObject.transform.SetParent(m_PoolsHolder.transform, false);
+            var poolHolderObj = new GameObject("pool_" + prefab.name);
+            poolHolderObj.transform.SetParent(m_PoolsHolder.transform, false);
 
-            Game.ObjPool.Core.ObjectPool pool = new Game.ObjPool.Core.ObjectPool(prefab, 1, gameObject.transform, -1);
+            ObjectPool pool = new ObjectPool(prefab, 1, poolHolderObj.transform, -1);
 
             if (preInit)
             {

@@ -12,19 +12,19 @@ namespace Game.ObjPool
 
 		public static void PreLoad(GameObject prefab, int count)
 		{
-            UnitySingleton<ObjPoolManager>.Instance.PreInitPool(prefab, count);
+            ObjPoolManager.Instance.PreInitPool(prefab, count);
 		}
         public static void PreLoad(string prefabPath, int count)
         {
-            UnitySingleton<ObjPoolManager>.Instance.PreInitPool(prefabPath, count);
+            ObjPoolManager.Instance.PreInitPool(prefabPath, count);
         }
         public static GameObject Pop(GameObject prefab)
         {
-            return UnitySingleton<ObjPoolManager>.Instance.TakeOut(prefab);
+            return ObjPoolManager.Instance.TakeOut(prefab);
         }
         public static GameObject Pop(string prefabPath)
         {
-            return UnitySingleton<ObjPoolManager>.Instance.TakeOut(prefabPath);
+            return ObjPoolManager.Instance.TakeOut(prefabPath);
         }
         /// <summary>
         /// Reads InstanceNotAutoCreate instead of Instance and reports false when it is null, in
@@ -32,9 +32,9 @@ namespace Game.ObjPool
         /// </summary>
         public static bool Push(GameObject obj)
         {
-            if (UnitySingleton<ObjPoolManager>.InstanceNotAutoCreate != null)
+            if (ObjPoolManager.InstanceNotAutoCreate != null)
             {
-                return UnitySingleton<ObjPoolManager>.InstanceNotAutoCreate.PutBack(obj);
+                return ObjPoolManager.InstanceNotAutoCreate.PutBack(obj);
             }
             return false;
         }

@@ -30,8 +30,8 @@ namespace Game.UI
         /// <returns>适配后的长度</returns>
         public static float LengthFromHeight(float length)
         {
-            float widthAndHeightRatio = (float)Screen.width / (float)Screen.height;
-            float ratioDesigned = (float)width_designed / (float)height_designed;
+            float widthAndHeightRatio = (float)Screen.width / Screen.height;
+            float ratioDesigned = (float)width_designed / height_designed;
             
             if (widthAndHeightRatio < ratioDesigned)
             {
@@ -60,8 +60,8 @@ namespace Game.UI
         /// <returns>适配后的长度</returns>
         public static float LengthFromWidth(float length)
         {
-            float heightAndWidthRatio = (float)Screen.height / (float)Screen.width;
-            float ratioDesigned = (float)height_designed / (float)width_designed;
+            float heightAndWidthRatio = (float)Screen.height / Screen.width;
+            float ratioDesigned = (float)height_designed / width_designed;
             
             if (heightAndWidthRatio < ratioDesigned)
             {

@@ -68,7 +68,7 @@ namespace Game.ObjPool.Core
                     {
                         // The offending instance has already been created and parented, and
                         // instances from earlier iterations remain in the idle list.
-                        throw new Exception(string.Format("ObjectPool<{0}> : Alloc() : T is null! T = {0}", typeof(T).Name)); ;
+                        throw new Exception(string.Format("ObjectPool<{0}> : Alloc() : T is null! T = {0}", typeof(T).Name));
                     }
                     m_IdleList.Add(o);
                 }

@@ -327,7 +327,7 @@ namespace Game.UI.Core
 
             Graphic graphic = newObj.AddComponent<Image>();
             graphic.color = isTransparent ? new Color(0, 0, 0, 0) : new Color(0, 0, 0, alpha);
-            FillInCanvas(graphic.rectTransform as RectTransform);
+            FillInCanvas(graphic.rectTransform);
 
             isNew = true;
             return newObj;
