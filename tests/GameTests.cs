@@ -1,6 +1,6 @@
 /*
- * The game jobs (J1-J15) as a player tries them: each test starts the host as a process with its
- * own prefs file and a fixed seed, types commands and reads what it prints.
+ * The game as a player tries it: each test starts the host as a process with its own prefs file
+ * and a fixed seed, types commands and reads what it prints.
  */
 using System;
 using System.Collections.Generic;
@@ -59,7 +59,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J1_StartShowsTheSavedLevelHudLettersBannerAndMusic()
+    public void StartShowsTheSavedLevelHudLettersBannerAndMusic()
     {
         SavePlayer(3, 0, 1);
         string output = Play("screen\n");
@@ -75,7 +75,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J2_StartButtonOrAFirstLetterStartsTheRaceAndHidesStartAndSkin()
+    public void StartButtonOrAFirstLetterStartsTheRaceAndHidesStartAndSkin()
     {
         string output = Play("click StartBtn\nwait 1\nscreen\nclick StartBtn\nclick B\nwait 0.5\nscreen\n");
         var screens = Screens(output);
@@ -95,7 +95,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J3_KeysAndButtonsChangeTheLetterWithASwitchSoundAndAnEmoji()
+    public void KeysAndButtonsChangeTheLetterWithASwitchSoundAndAnEmoji()
     {
         string output = Play("key O\nscreen\nclick K\nscreen\n");
         var screens = Screens(output);
@@ -107,7 +107,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J4_HudShowsRankProgressAndAFreezeOfferThatCountsDownAndHides()
+    public void HudShowsRankProgressAndAFreezeOfferThatCountsDownAndHides()
     {
         var screens = Screens(Play("click StartBtn\nwait 5\nscreen\nwait 2\nscreen\nwait 10\nscreen\n"));
         Assert.Contains("Rank: image rank_2", screens[0]);
@@ -120,7 +120,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J5_FreezingTheRobotGoesThroughTheRewardedAd()
+    public void FreezingTheRobotGoesThroughTheRewardedAd()
     {
         string output = Play("click StartBtn\nwait 7\nclick FrozenBtn\nwait 0.1\nscreen\nwait 4\nscreen\nwait 1\nscreen\n");
         var screens = Screens(output);
@@ -132,7 +132,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J6_TheRobotPicksALetterAfterTwoSecondsAndStopsAtTheFinish()
+    public void TheRobotPicksALetterAfterTwoSecondsAndStopsAtTheFinish()
     {
         var screens = Screens(Play("click StartBtn\nwait 1.9\nscreen\nwait 0.2\nscreen\nwait 9.9\nscreen\nwait 2\nscreen\n"));
         string RobotLetter(string screen) => System.Text.RegularExpressions.Regex.Match(screen, "robot z=[^ ]+ letter=(.)").Groups[1].Value;
@@ -144,7 +144,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J7_FinishingFirstWinsAndSavesTheNextLevel()
+    public void FinishingFirstWinsAndSavesTheNextLevel()
     {
         string output = Play(Win + "screen\n");
         Assert.Contains("[Umeng] event game_maxlevel levelIndex=1", output);
@@ -154,7 +154,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J7_FinishingSecondFailsShowsAnAdAndReplaysTheSameLevel()
+    public void FinishingSecondFailsShowsAnAdAndReplaysTheSameLevel()
     {
         string output = Play("click StartBtn\nwait 15\nscreen\nwait 3\nscreen\n");
         var screens = Screens(output);
@@ -169,7 +169,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J8_TheSameLetterBreaksEachWallAndTheLastShowsAnAd()
+    public void TheSameLetterBreaksEachWallAndTheLastShowsAnAd()
     {
         string output = Play(Win + "key C\nwait 2\nscreen\nkey A\nwait 1.1\nkey T\nwait 0.8\nscreen\n");
         var screens = Screens(output);
@@ -183,7 +183,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J8_AnotherLetterOpensLevelCompleteWhichReplaysOnALateClickOrAfterTenSeconds()
+    public void AnotherLetterOpensLevelCompleteWhichReplaysOnALateClickOrAfterTenSeconds()
     {
         string output = Play(Win + "key B\nwait 2\nscreen\nclick Continue\nscreen\nwait 2\nclick Continue\nscreen\n");
         var screens = Screens(output);
@@ -199,7 +199,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J9_TreasureOffersTheFirstLockedSkinAndClaimingUnlocksAndWearsIt()
+    public void TreasureOffersTheFirstLockedSkinAndClaimingUnlocksAndWearsIt()
     {
         SavePlayer(1, 0, 7);
         string output = Play(BreakAllWalls + "wait 1\nscreen\nwait 4\nscreen\nclick Claim\nwait 0.1\nscreen\n");
@@ -216,7 +216,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J9_ClosingTheTreasureShowsAnAdAndReloads()
+    public void ClosingTheTreasureShowsAnAdAndReloads()
     {
         string output = Play(BreakAllWalls + "wait 5\nclick CloseBtn\nwait 0.1\nscreen\n");
         string afterClose = output.Split("> click CloseBtn")[1];
@@ -226,7 +226,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J10_J11_SkinWindowWearsAnOwnedSkinAndProgressSurvivesARestart()
+    public void SkinWindowWearsAnOwnedSkinAndProgressSurvivesARestart()
     {
         SavePlayer(4, 0, 5);
         var screens = Screens(Play("click SkinBtn\nscreen\nclick Skin1\nclick Skin2\nscreen\nclick Close\nscreen\n"));
@@ -244,7 +244,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J12_MusicFollowsItsSavedSwitchAndSoundsPlayByName()
+    public void MusicFollowsItsSavedSwitchAndSoundsPlayByName()
     {
         Assert.Contains("[Audio] play bgm_music", Play("key O\n"));
         SavePlayer(1, 0, 1, "\"Audio_BG_ON\":0,\"Audio_Sound_ON\":0");
@@ -254,7 +254,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J13_J14_TheGameReportsAdsAndItsLifecycle()
+    public void TheGameReportsAdsAndItsLifecycle()
     {
         string output = Play("pause\nresume\nquit\n");
         Assert.Contains("[Umeng] start YOUR_UMENG_APP_KEY umeng", output);
@@ -263,7 +263,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void J15_EntryMenuLoadsTheChosenScene()
+    public void EntryMenuLoadsTheChosenScene()
     {
         string output = Play("screen\ngui Push\nwait 0.1\nscreen\n", scene: "Entry");
         var screens = Screens(output);

@@ -1,5 +1,5 @@
 /*
- * J21: the helpers, and the letter mappings and word lookup the game rests on.
+ * The helpers, and the letter mappings and word lookup the game rests on.
  */
 using System;
 using System.Collections;

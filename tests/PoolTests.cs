@@ -1,5 +1,5 @@
 /*
- * J20: the object pools, through prefab files as their callers would load them.
+ * The object pools, through prefab files as their callers would load them.
  */
 using System.Collections.Generic;
 using Game;

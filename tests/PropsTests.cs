@@ -1,5 +1,5 @@
 /*
- * J16 and J17: the track props and the camera, on objects built the way a scene holds them, and
+ * The track props and the camera, on objects built the way a scene holds them, and
  * the physics the race rests on.
  */
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 /*
- * J13 and J14: SDKMgr on its own object as the main scene holds it, and the lifecycle reports.
+ * SDKMgr on its own object as the main scene holds it, and the lifecycle reports.
  */
 using System.Linq;
 using AnyThinkAds.Api;

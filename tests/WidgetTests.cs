@@ -1,5 +1,5 @@
 /*
- * J19: the UI widgets, driven by pointer actions through the event system as a player's touches.
+ * The UI widgets, driven by pointer actions through the event system as a player's touches.
  */
 using System.Collections.Generic;
 using Game.UI;

@@ -1,5 +1,5 @@
 /*
- * J18: the window framework, through UIManager and prefab files, with windows of the tests' own
+ * The window framework, through UIManager and prefab files, with windows of the tests' own
  * where a caller's window has to stand in for animations and listeners.
  */
 using System;
