@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Game.ObjPool
 {
     /// <summary>
-    /// GameObject 池。获取一个 GameObject 时，要考虑它的脚本状态，详见 ObjectPool
+    /// GameObject 池。获取一个 GameObject 时，要考虑它的脚本状态，详见 Game.ObjPool.Core.ObjectPool
     /// </summary>
     public class ObjPoolManager : UnitySingleton<ObjPoolManager>
     {
